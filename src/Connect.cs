@@ -19,6 +19,30 @@ namespace RecentProjectCleaner
 		private DTE2 _applicationObject;
 		private AddIn _addInInstance;
 
+		/// <summary>Implements the OnConnection method of the IDTExtensibility2 interface. Receives notification that the Add-in is being loaded.</summary>
+		/// <seealso class='IDTExtensibility2' />
+		public void OnConnection(object application, ext_ConnectMode connectMode, object addInInst, ref Array custom)
+		{
+			_applicationObject = (DTE2)application;
+			_addInInstance = (AddIn)addInInst;
+			if (connectMode == ext_ConnectMode.ext_cm_UISetup)
+			{
+				object[] contextGUIDS = new object[] { };
+				CommandBarPopup toolsPopup = (CommandBarPopup)((CommandBars)_applicationObject.CommandBars)["MenuBar"].Controls["Tools"];
+				// The host names it "<ProgID>.RecentProjectCleaner", as QueryStatus and Exec expect.
+				Command command = ((Commands2)_applicationObject.Commands).AddNamedCommand2(_addInInstance, "RecentProjectCleaner", "清除最近项目", "清除最近项目列表", true, 59, ref contextGUIDS,
+					(int)vsCommandStatus.vsCommandStatusSupported + (int)vsCommandStatus.vsCommandStatusEnabled,
+					(int)vsCommandStyle.vsCommandStylePictAndText, vsCommandControlType.vsCommandControlTypeButton);
+				command.AddControl(toolsPopup.CommandBar, 1);
+			}
+		}
+
+		/// <summary>Implements the OnDisconnection method of the IDTExtensibility2 interface. Receives notification that the Add-in is being unloaded.</summary>
+		/// <seealso class='IDTExtensibility2' />
+		public void OnDisconnection(ext_DisconnectMode disconnectMode, ref Array custom)
+		{
+		}
+
 		/// <summary>Implements the OnAddInsUpdate method of the IDTExtensibility2 interface. Receives notification that the collection of Add-ins has changed.</summary>
 		/// <param term='custom'>Array of parameters that are host application specific.</param>
 		/// <seealso class='IDTExtensibility2' />		
