@@ -132,8 +132,8 @@ namespace RecentProjectCleaner
 									// throwing.
 									regKey.DeleteValue(keyName, false);
 								}
+								MessageBox.Show("清除成功,重新启动vs后生效!");
 							}
-							MessageBox.Show("清除成功,重新启动vs后生效!");
 						}
 
 					}
