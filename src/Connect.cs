@@ -77,7 +77,7 @@ namespace RecentProjectCleaner
 				// This literal must match the one in Exec; change both together.
 				if (commandName == "RecentProjectCleaner.Connect.RecentProjectCleaner")
 				{
-					status = (vsCommandStatus)vsCommandStatus.vsCommandStatusSupported | vsCommandStatus.vsCommandStatusEnabled;
+					status = vsCommandStatus.vsCommandStatusSupported | vsCommandStatus.vsCommandStatusEnabled;
 				}
 			}
 		}
