@@ -72,7 +72,6 @@ public class ConnectTests
 		Assert.Equal("", calls.ToString());
 		connect.OnConnection(dte, ext_ConnectMode.ext_cm_UISetup, addIn, ref custom);
 		Assert.Contains("AddControl(DTE.get_CommandBars.get_Item(MenuBar).get_Controls.get_Item(Tools).get_CommandBar, 1)", calls.ToString());
-		// Supported | Enabled
-		Assert.Equal(3, QueryStatus(connect, addIn.ProgID + "." + HostObject.CommandName, vsCommandStatusTextWanted.vsCommandStatusTextWantedNone));
+		Assert.Equal((int)(vsCommandStatus.vsCommandStatusSupported | vsCommandStatus.vsCommandStatusEnabled), QueryStatus(connect, addIn.ProgID + "." + HostObject.CommandName, vsCommandStatusTextWanted.vsCommandStatusTextWantedNone));
 	}
 }
